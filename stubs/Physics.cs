@@ -16,6 +16,11 @@ namespace UnityEngine
 	public struct WheelFrictionCurve
 	{
 		public float stiffness;
+
+		public override string ToString()
+		{
+			return "stiffness " + stiffness.ToString(System.Globalization.CultureInfo.InvariantCulture);
+		}
 	}
 
 	public class WheelCollider : Collider
