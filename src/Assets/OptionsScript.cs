@@ -97,6 +97,9 @@ public class OptionsScript : MonoBehaviour
 		
 		//Sound
 		GUI.DrawTexture(new Rect(sw * f1, sh * 0.40f, sw * f2, sh * f3), TextureSound);
+		
+		//Steering
+		GUI.DrawTexture(new Rect(sw * f1, sh * 0.53f, sw * f2, sh * f3), TextureSteering);
 						
 		//Music Button
 		if(GUI.Button(new Rect(sw * (f1 + 0.19f), sh * 0.25f, sw * 0.07f, sh * 0.135f), string.Empty, StyleButtonMusic))
@@ -140,6 +143,29 @@ public class OptionsScript : MonoBehaviour
 				StyleButtonSound.normal.background = (Texture2D) TextureOnImage;
 				PlayerPrefs.SetInt("SFX", 1);
 			}
+		}
+		
+		//Steering Buttons
+		if(GUI.Button(new Rect(sw * (f1 + 0.19f), sh * 0.51f, sw * 0.07f, sh * 0.135f), string.Empty, StyleButtonTilt))
+		{
+			if(PlayerPrefs.GetInt("SFX", 1) != 0)
+				if(!ClickSoundAudioSource.isPlaying)
+					ClickSoundAudioSource.Play();
+			
+			PlayerPrefs.SetInt("Steering", SteeringModeType.Tilt);
+			StyleButtonTilt.normal.background = (Texture2D) TextureTiltOn;
+			StyleButtonWheel.normal.background = (Texture2D) TextureWheelOff;
+		}
+		
+		if(GUI.Button(new Rect(sw * (f1 + 0.27f), sh * 0.51f, sw * 0.07f, sh * 0.135f), string.Empty, StyleButtonWheel))
+		{
+			if(PlayerPrefs.GetInt("SFX", 1) != 0)
+				if(!ClickSoundAudioSource.isPlaying)
+					ClickSoundAudioSource.Play();
+			
+			PlayerPrefs.SetInt("Steering", SteeringModeType.Wheel);
+			StyleButtonTilt.normal.background = (Texture2D) TextureTiltOff;
+			StyleButtonWheel.normal.background = (Texture2D) TextureWheelOn;
 		}
 		
 		//Back Button

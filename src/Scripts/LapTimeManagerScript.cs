@@ -544,6 +544,11 @@ public class LapTimeManagerScript : MonoBehaviour
         GUITextureCarHitIcon0 = (GUITexture)GameObject.Find("CarHitIcon0").GetComponent(typeof(GUITexture));
         GUITextureCarHitIcon1 = (GUITexture)GameObject.Find("CarHitIcon1").GetComponent(typeof(GUITexture));
         GUITextureCarHitIcon2 = (GUITexture)GameObject.Find("CarHitIcon2").GetComponent(typeof(GUITexture));
+
+        ListOfCarHitIcons.Add(GUITextureCarHitIcon0);
+        ListOfCarHitIcons.Add(GUITextureCarHitIcon1);
+        ListOfCarHitIcons.Add(GUITextureCarHitIcon2);
+        CarHitCounterMax = ListOfCarHitIcons.Count;
     }
 
     public void ScaleGUITextures()
