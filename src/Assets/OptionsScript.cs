@@ -175,6 +175,7 @@ public class OptionsScript : MonoBehaviour
 				if(!ClickSoundAudioSource.isPlaying)
 					ClickSoundAudioSource.Play();
 			
+			LoadingScreenOn = true;
 			Application.LoadLevel("PreSelectLevel");
 		}
 		
