@@ -41,7 +41,6 @@ public class Host
 		string[] w = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
 		if (w.Length == 0 || w[0].StartsWith("#"))
 			return;
-		string rest = string.Join(" ", w.Skip(1));
 		try
 		{
 			switch (w[0] + " " + (w.Length - 1))
@@ -59,11 +58,11 @@ public class Host
 				case "enter 1": Queue("TargetSlot", "OnTriggerEnter", Tagged(w[1])); break;
 				case "exit 1": Queue("TargetSlot", "OnTriggerExit", Tagged(w[1])); break;
 				case "hit 1": Hit(w[1]); break;
-				case "velocity 3": Rigidbody("Car0").velocity = new Vector3(Number(w[1]), Number(w[2]), Number(w[3])); break;
+				case "velocity 3": Named("Car0").rigidbody.velocity = new Vector3(Number(w[1]), Number(w[2]), Number(w[3])); break;
 				case "show 0": Show(); break;
 				default:
 					if (w[0] == "inspect" && w.Length > 1)
-						Inspect(Named(rest));
+						Inspect(Named(string.Join(" ", w.Skip(1))));
 					else if (w[0] == "set" && w.Length > 3)
 						Set(Named(string.Join(" ", w.Skip(1).Take(w.Length - 3))), w[w.Length - 2], Number(w[w.Length - 1]));
 					else
@@ -96,11 +95,6 @@ public class Host
 		if (found == null)
 			throw new ArgumentException("no collider tagged " + tag);
 		return (Collider)found.GetComponent(typeof(Collider));
-	}
-
-	private static Rigidbody Rigidbody(string name)
-	{
-		return Named(name).rigidbody;
 	}
 
 	private void Phone(string what, string value)

@@ -85,7 +85,7 @@ namespace UnityEngine
 		// From min up to, but not including, max.
 		public static int Range(int min, int max)
 		{
-			return max <= min ? min : Generator.Next(min, max);
+			return Generator.Next(min, max);
 		}
 	}
 }
