@@ -17,21 +17,17 @@ public class CarScript : MonoBehaviour
 		CenterOfMassZ = 0;
 		rigidbody.centerOfMass = new Vector3(CenterOfMassX, CenterOfMassY, CenterOfMassZ);
 		RigidbodyVelocityLimiter = RigidbodyVelocityLimiterDefault;
-		float sf = WheelColliderFLSidewaysFrictionStiffness;
 		var temp_WheelFrictionCurve = WheelColliderFL.sidewaysFriction;
-		float temp_float = (temp_WheelFrictionCurve.stiffness = sf);
+		temp_WheelFrictionCurve.stiffness = WheelColliderFLSidewaysFrictionStiffness;
 		WheelColliderFL.sidewaysFriction = temp_WheelFrictionCurve;
-		float sfr = WheelColliderFRSidewaysFrictionStiffness;
 		temp_WheelFrictionCurve = WheelColliderFR.sidewaysFriction;
-		temp_float = (temp_WheelFrictionCurve.stiffness = sfr);
+		temp_WheelFrictionCurve.stiffness = WheelColliderFRSidewaysFrictionStiffness;
 		WheelColliderFR.sidewaysFriction = temp_WheelFrictionCurve;
-		float sbl = WheelColliderRLSidewaysFrictionStiffness;
 		temp_WheelFrictionCurve = WheelColliderRL.sidewaysFriction;
-		temp_float = (temp_WheelFrictionCurve.stiffness = sbl);
+		temp_WheelFrictionCurve.stiffness = WheelColliderRLSidewaysFrictionStiffness;
 		WheelColliderRL.sidewaysFriction = temp_WheelFrictionCurve;
-		float sbr = WheelColliderRRSidewaysFrictionStiffness;
 		temp_WheelFrictionCurve = WheelColliderRR.sidewaysFriction;
-		temp_float = (temp_WheelFrictionCurve.stiffness = sbr);
+		temp_WheelFrictionCurve.stiffness = WheelColliderRRSidewaysFrictionStiffness;
 		WheelColliderRR.sidewaysFriction = temp_WheelFrictionCurve;
 		SteeringMode = PlayerPrefs.GetInt("Steering", SteeringModeType.Wheel);
 		SFXOn = PlayerPrefs.GetInt("SFX", 1);
@@ -97,11 +93,6 @@ public class CarScript : MonoBehaviour
 			Velocity = rigidbody.velocity.sqrMagnitude;
 			rigidbody.drag = Velocity / RigidbodyVelocityLimiter;
 			WheelFrictionCurve temp_WheelFrictionCurve = default(WheelFrictionCurve);
-			float temp_float = 0;
-			float temp_sf = 0;
-			float temp_sfr = 0;
-			float temp_sbl = 0;
-			float temp_sbr = 0;
 			if (Application.platform != RuntimePlatform.Android)
 			{
 				float direction = 1;
@@ -178,24 +169,20 @@ public class CarScript : MonoBehaviour
 				WheelColliderFR.steerAngle = TurningAmount * direction * Input.GetAxis("Horizontal");
 				if (IsBraking)
 				{
-					temp_sf = WheelColliderFLSidewaysFrictionStiffness * 1.3f;
 					temp_WheelFrictionCurve = WheelColliderFL.sidewaysFriction;
-					temp_float = (temp_WheelFrictionCurve.stiffness = temp_sf);
+					temp_WheelFrictionCurve.stiffness = WheelColliderFLSidewaysFrictionStiffness * 1.3f;
 					WheelColliderFL.sidewaysFriction = temp_WheelFrictionCurve;
-					temp_sfr = WheelColliderFLSidewaysFrictionStiffness * 1.3f;
 					temp_WheelFrictionCurve = WheelColliderFR.sidewaysFriction;
-					temp_float = (temp_WheelFrictionCurve.stiffness = temp_sfr);
+					temp_WheelFrictionCurve.stiffness = WheelColliderFLSidewaysFrictionStiffness * 1.3f;
 					WheelColliderFR.sidewaysFriction = temp_WheelFrictionCurve;
 				}
 				else if (!IsBraking)
 				{
-					temp_sf = WheelColliderFLSidewaysFrictionStiffness;
 					temp_WheelFrictionCurve = WheelColliderFL.sidewaysFriction;
-					temp_float = (temp_WheelFrictionCurve.stiffness = temp_sf);
+					temp_WheelFrictionCurve.stiffness = WheelColliderFLSidewaysFrictionStiffness;
 					WheelColliderFL.sidewaysFriction = temp_WheelFrictionCurve;
-					temp_sfr = WheelColliderFRSidewaysFrictionStiffness;
 					temp_WheelFrictionCurve = WheelColliderFR.sidewaysFriction;
-					temp_float = (temp_WheelFrictionCurve.stiffness = temp_sfr);
+					temp_WheelFrictionCurve.stiffness = WheelColliderFRSidewaysFrictionStiffness;
 					WheelColliderFR.sidewaysFriction = temp_WheelFrictionCurve;
 				}
 			}
@@ -318,24 +305,20 @@ public class CarScript : MonoBehaviour
 				}
 				if (!Up)
 				{
-					temp_sbl = WheelColliderFLSidewaysFrictionStiffness * 1.15f;
 					temp_WheelFrictionCurve = WheelColliderFL.sidewaysFriction;
-					temp_float = (temp_WheelFrictionCurve.stiffness = temp_sbl);
+					temp_WheelFrictionCurve.stiffness = WheelColliderFLSidewaysFrictionStiffness * 1.15f;
 					WheelColliderFL.sidewaysFriction = temp_WheelFrictionCurve;
-					temp_sbr = WheelColliderFRSidewaysFrictionStiffness * 1.15f;
 					temp_WheelFrictionCurve = WheelColliderFR.sidewaysFriction;
-					temp_float = (temp_WheelFrictionCurve.stiffness = temp_sbr);
+					temp_WheelFrictionCurve.stiffness = WheelColliderFRSidewaysFrictionStiffness * 1.15f;
 					WheelColliderFR.sidewaysFriction = temp_WheelFrictionCurve;
 				}
 				else if (Up)
 				{
-					temp_sbl = WheelColliderFLSidewaysFrictionStiffness * 1f;
 					temp_WheelFrictionCurve = WheelColliderFL.sidewaysFriction;
-					temp_float = (temp_WheelFrictionCurve.stiffness = temp_sbl);
+					temp_WheelFrictionCurve.stiffness = WheelColliderFLSidewaysFrictionStiffness * 1f;
 					WheelColliderFL.sidewaysFriction = temp_WheelFrictionCurve;
-					temp_sbr = WheelColliderFRSidewaysFrictionStiffness * 1f;
 					temp_WheelFrictionCurve = WheelColliderFR.sidewaysFriction;
-					temp_float = (temp_WheelFrictionCurve.stiffness = temp_sbr);
+					temp_WheelFrictionCurve.stiffness = WheelColliderFRSidewaysFrictionStiffness * 1f;
 					WheelColliderFR.sidewaysFriction = temp_WheelFrictionCurve;
 				}
 			}
@@ -421,24 +404,20 @@ public class CarScript : MonoBehaviour
 		}
 		if (frontTireDust)
 		{
-			float sz = rigidbody.velocity.magnitude * 0.6f;
 			var temp_Vector3 = WheelDustFL.particleEmitter.localVelocity;
-			float temp_float = (temp_Vector3.z = sz);
+			temp_Vector3.z = rigidbody.velocity.magnitude * 0.6f;
 			WheelDustFL.particleEmitter.localVelocity = temp_Vector3;
-			float szr = rigidbody.velocity.magnitude * 0.6f;
 			temp_Vector3 = WheelDustFR.particleEmitter.localVelocity;
-			temp_float = (temp_Vector3.z = szr);
+			temp_Vector3.z = rigidbody.velocity.magnitude * 0.6f;
 			WheelDustFR.particleEmitter.localVelocity = temp_Vector3;
 		}
 		if (rearTireDust)
 		{
-			float szl = rigidbody.velocity.magnitude * 0.6f;
 			var temp_Vector3 = WheelDustRL.particleEmitter.localVelocity;
-			float temp_float = (temp_Vector3.z = szl);
+			temp_Vector3.z = rigidbody.velocity.magnitude * 0.6f;
 			WheelDustRL.particleEmitter.localVelocity = temp_Vector3;
-			float szr = rigidbody.velocity.magnitude * 0.6f;
 			temp_Vector3 = WheelDustRR.particleEmitter.localVelocity;
-			temp_float = (temp_Vector3.z = szr);
+			temp_Vector3.z = rigidbody.velocity.magnitude * 0.6f;
 			WheelDustRR.particleEmitter.localVelocity = temp_Vector3;
 		}
 	}
