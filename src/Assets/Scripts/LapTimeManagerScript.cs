@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Object = UnityEngine.Object;
 
 [Serializable]
 public class LapTimeManagerScript : MonoBehaviour
@@ -110,7 +109,7 @@ public class LapTimeManagerScript : MonoBehaviour
 
     public float RaceTimeForCar;
 
-    private int SteeringMode; // 0 = wheel steering, 1 = button steering
+    private int SteeringMode; // SteeringModeType.Tilt or SteeringModeType.Wheel
 
     [NonSerialized] public static bool CargoDropped;
     [NonSerialized] public static bool LevelCompleted;
@@ -148,7 +147,7 @@ public class LapTimeManagerScript : MonoBehaviour
         PlayBackgroundMusic = false;
 
         UseStartingLights = false;
-        StartingLightsAreOn = UseStartingLights ? true : false;
+        StartingLightsAreOn = UseStartingLights;
 
         RaceStartedForPlayer = false;
 
@@ -208,11 +207,6 @@ public class LapTimeManagerScript : MonoBehaviour
         ListOfRTensOfSeconds[0].gameObject.SetActive(true);
         ListOfROnesOfSeconds[0].gameObject.SetActive(true);
         ListOfROneTenthOfSeconds[0].gameObject.SetActive(true);
-
-        RPreviousActiveMinutesGameObject = ListOfRMinutes[0].gameObject;
-        RPreviousActiveTensOfSecondsGameObject = ListOfRTensOfSeconds[0].gameObject;
-        RPreviousActiveOnesOfSecondsGameObject = ListOfROnesOfSeconds[0].gameObject;
-        RPreviousActiveOneTenthOfSecondsGameObject = ListOfROneTenthOfSeconds[0].gameObject;
 
         RPreviousActiveMinutesGameObject = ListOfRMinutes[0].gameObject;
         RPreviousActiveTensOfSecondsGameObject = ListOfRTensOfSeconds[0].gameObject;
@@ -553,8 +547,8 @@ public class LapTimeManagerScript : MonoBehaviour
 
     public void ScaleGUITextures()
     {
-        float UsersPhoneScreenWidth = 800;
-        var ScaledScalingX = Screen.width / UsersPhoneScreenWidth;
+        float ReferenceScreenWidth = 800;
+        var ScaledScalingX = Screen.width / ReferenceScreenWidth;
 
         foreach (var T in ListOfCarHitIcons)
         {
@@ -609,14 +603,12 @@ public class LapTimeManagerScript : MonoBehaviour
 
     public void SetRaceTimeDigitGUITexturesPosition()
     {
-        float scalePosX = default, scalePosY = default;
-
-        var x = ListOfRMinutes[0].pixelInset.width / Screen.width;
-        scalePosX = 0.3f;
-        scalePosY = 0.93f;
+        var digitWidth = ListOfRMinutes[0].pixelInset.width / Screen.width;
+        var scalePosX = 0.3f;
+        var scalePosY = 0.93f;
 
         var minutesPosition = GUITextureRHolderMinutes.transform.position;
-        minutesPosition.x = 0 + scalePosX + 0.14f;
+        minutesPosition.x = scalePosX + 0.14f;
         minutesPosition.y = scalePosY;
         GUITextureRHolderMinutes.transform.position = minutesPosition;
 
@@ -626,12 +618,12 @@ public class LapTimeManagerScript : MonoBehaviour
         GUITextureRHolderDoublePointFirst.transform.position = doublePointFirstPosition;
 
         var tensOfSecondsPosition = GUITextureRHolderTensOfSeconds.transform.position;
-        tensOfSecondsPosition.x = GUITextureRHolderDoublePointFirst.transform.position.x + x - 0.02f;
+        tensOfSecondsPosition.x = GUITextureRHolderDoublePointFirst.transform.position.x + digitWidth - 0.02f;
         tensOfSecondsPosition.y = GUITextureRHolderMinutes.transform.position.y;
         GUITextureRHolderTensOfSeconds.transform.position = tensOfSecondsPosition;
 
         var onesOfSecondsPosition = GUITextureRHolderOnesOfSeconds.transform.position;
-        onesOfSecondsPosition.x = GUITextureRHolderTensOfSeconds.transform.position.x + x - 0.016f;
+        onesOfSecondsPosition.x = GUITextureRHolderTensOfSeconds.transform.position.x + digitWidth - 0.016f;
         onesOfSecondsPosition.y = GUITextureRHolderMinutes.transform.position.y;
         GUITextureRHolderOnesOfSeconds.transform.position = onesOfSecondsPosition;
 
@@ -641,7 +633,7 @@ public class LapTimeManagerScript : MonoBehaviour
         GUITextureRHolderDoublePointSecond.transform.position = doublePointSecondPosition;
 
         var oneTenthOfSecondsPosition = GUITextureRHolderOneTenthOfSeconds.transform.position;
-        oneTenthOfSecondsPosition.x = GUITextureRHolderDoublePointSecond.transform.position.x + x - 0.018f;
+        oneTenthOfSecondsPosition.x = GUITextureRHolderDoublePointSecond.transform.position.x + digitWidth - 0.018f;
         oneTenthOfSecondsPosition.y = GUITextureRHolderMinutes.transform.position.y;
         GUITextureRHolderOneTenthOfSeconds.transform.position = oneTenthOfSecondsPosition;
     }
