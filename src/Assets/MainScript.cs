@@ -81,8 +81,6 @@ public class MainScript : MonoBehaviour
 	
 	public void Awake()
 	{
-		bool BoolTrue = true;
-		
 		if(showCookieDialog())
 			drawCookieWindow = true;
 
@@ -102,12 +100,9 @@ public class MainScript : MonoBehaviour
 		if(PlayerPrefs.GetInt("MusicOn", 1) != 0 && JukeboxScript.instance != null) {
 			JukeboxScript.instance.Play();
 			
-			if(JukeboxScript.instance.AudioSourceMenuBackgroundMusic.isPlaying == BoolTrue)
+			if(JukeboxScript.instance.AudioSourceMenuBackgroundMusic.isPlaying)
 			{
-				float UnderMusicVolumeValue = JukeboxScript.instance.AudioSourceMenuBackgroundMusic.volume;
-				float MaxMusicVolumeValue = JukeboxScript.instance.MaxBackgroundMusicVolume;
-				
-				if(UnderMusicVolumeValue < MaxMusicVolumeValue)
+				if(JukeboxScript.instance.AudioSourceMenuBackgroundMusic.volume < JukeboxScript.instance.MaxBackgroundMusicVolume)
 					StartCoroutine(JukeboxScript.instance.FadeMenuBackgroundMusicIn());
 			}
 		}
@@ -127,12 +122,12 @@ public class MainScript : MonoBehaviour
 		// Draw main car image
 		GUI.DrawTexture(new Rect(sw * 0.14f, sh * 0.21f, sw * 0.45f, sh * 0.73f), TextureCarImage);
 
-		float f1 = 0.15f;
-		float f2 = 0.13f;
-		float f3 = 0.575f;
+		float buttonWidth = 0.15f;
+		float buttonHeight = 0.13f;
+		float buttonX = 0.575f;
 		
 		// Playing the game.
-		if(GUI.Button(new Rect(sw * f3, sh * 0.25f, sw * f1, sh * f2), string.Empty, StyleButtonPlay))
+		if(GUI.Button(new Rect(sw * buttonX, sh * 0.25f, sw * buttonWidth, sh * buttonHeight), string.Empty, StyleButtonPlay))
 		{
 			if(PlayerPrefs.GetInt("SFX", 1) != 0)
 				if(!ClickSoundAudioSource.isPlaying)
@@ -144,7 +139,7 @@ public class MainScript : MonoBehaviour
 		}
 		
 		// Rating
-		if(GUI.Button(new Rect(sw * f3, sh * 0.37f, sw * f1, sh * f2), string.Empty, StyleButtonRate))
+		if(GUI.Button(new Rect(sw * buttonX, sh * 0.37f, sw * buttonWidth, sh * buttonHeight), string.Empty, StyleButtonRate))
 		{
 			if(PlayerPrefs.GetInt("SFX", 1) != 0)
 				if(!ClickSoundAudioSource.isPlaying)
@@ -155,7 +150,7 @@ public class MainScript : MonoBehaviour
 		}
 		
 		// Credits
-		if(GUI.Button(new Rect(sw * f3, sh * 0.49f, sw * f1, sh * f2), string.Empty, StyleButtonCredits))
+		if(GUI.Button(new Rect(sw * buttonX, sh * 0.49f, sw * buttonWidth, sh * buttonHeight), string.Empty, StyleButtonCredits))
 		{
 			if(PlayerPrefs.GetInt("SFX", 1) != 0)
 				if(!ClickSoundAudioSource.isPlaying)
@@ -165,7 +160,7 @@ public class MainScript : MonoBehaviour
 		}
 		
 		// Quit pressed?
-		if(GUI.Button(new Rect(sw * f3, sh * 0.61f, sw * f1, sh * f2), string.Empty, StyleButtonQuit))
+		if(GUI.Button(new Rect(sw * buttonX, sh * 0.61f, sw * buttonWidth, sh * buttonHeight), string.Empty, StyleButtonQuit))
 		{
 			if(PlayerPrefs.GetInt("SFX", 1) != 0)
 				if(!ClickSoundAudioSource.isPlaying)
@@ -222,7 +217,7 @@ public class MainScript : MonoBehaviour
 		{
 			float xa = sw * 0.75f;
 			float ya = sh * 0.25f;			
-			float u = sw * 0.12f;
+			float w = sw * 0.12f;
 			float h = sh * 0.21f;
 						
 			GUI.DrawTexture(new Rect(xa - (sw * 0.02f), ya - (sh * 0.13f), sw * 0.16f, sh * 0.14f), TextureAdHeaderImage);
@@ -230,17 +225,17 @@ public class MainScript : MonoBehaviour
 			if(!CalledGetMyAdIndex)
 				StartCoroutine(GetMyAdIndex());
 			
-			if(GUI.Button(new Rect(xa, ya, u, h), string.Empty, StyleButtonEmpty))
+			if(GUI.Button(new Rect(xa, ya, w, h), string.Empty, StyleButtonEmpty))
 				Application.OpenURL(ListOfMyGameAddresses[MyAdIndex]);
 			
-			Vector2 pivotPoint = new Vector2(xa + ((sw * 0.12f) / 2.0f), ya + ((sh * 0.21f) / 2.0f));
+			Vector2 pivotPoint = new Vector2(xa + (w / 2.0f), ya + (h / 2.0f));
 			
 			if(!CalledJiggleMyAd)
 				StartCoroutine(JiggleMyAd());
 			
 			GUIUtility.RotateAroundPivot(RotationAngle, pivotPoint);
 			
-			GUI.DrawTexture(new Rect(xa, ya, u, h), ListOfMyAdImages[MyAdIndex], ScaleMode.ScaleToFit, true, 0);			
+			GUI.DrawTexture(new Rect(xa, ya, w, h), ListOfMyAdImages[MyAdIndex], ScaleMode.ScaleToFit, true, 0);			
 		}
 	}
 	
@@ -296,14 +291,14 @@ public class MainScript : MonoBehaviour
 	
 	public void DrawCreditsWindow()
 	{		
-		float X_MoldPapa = 800;		
-		float Scaler = Screen.width / X_MoldPapa;
+		float ReferenceScreenWidth = 800;		
+		float Scaler = Screen.width / ReferenceScreenWidth;
 		
 		SkinCreditsWindow.label.alignment = TextAnchor.UpperCenter;
 							
-		SkinCreditsWindow.label.padding.top = (int)((float)CreditsWindowRect.width * 0.03f);
-		SkinCreditsWindow.label.padding.left = (int)((float)CreditsWindowRect.width * 0.10f);
-		SkinCreditsWindow.label.padding.right = (int)((float)CreditsWindowRect.width * 0.12f);
+		SkinCreditsWindow.label.padding.top = (int)(CreditsWindowRect.width * 0.03f);
+		SkinCreditsWindow.label.padding.left = (int)(CreditsWindowRect.width * 0.10f);
+		SkinCreditsWindow.label.padding.right = (int)(CreditsWindowRect.width * 0.12f);
 			
 		SkinCreditsWindow.label.fontSize = (int)(MainScript.FontSizeBasePopUpWindow_MoldPapa * Scaler);
 		
@@ -327,16 +322,16 @@ public class MainScript : MonoBehaviour
 	
 	public void DrawCookieWindow()
 	{		
-		float X_MoldPapa = 800;		
-		float Scaler = Screen.width / X_MoldPapa;
+		float ReferenceScreenWidth = 800;		
+		float Scaler = Screen.width / ReferenceScreenWidth;
 
 		SkinCookieWindow.label.alignment = TextAnchor.MiddleLeft;
 		
-		SkinCookieWindow.label.padding.top = (int)(((float)CookieWindowRect.width) * 0);
-		SkinCookieWindow.label.padding.left = (int)((float)CookieWindowRect.width * 0.01f);
-		SkinCookieWindow.label.padding.right = (int)((float)CookieWindowRect.width * 0.25f);
+		SkinCookieWindow.label.padding.top = (int)(CookieWindowRect.width * 0);
+		SkinCookieWindow.label.padding.left = (int)(CookieWindowRect.width * 0.01f);
+		SkinCookieWindow.label.padding.right = (int)(CookieWindowRect.width * 0.25f);
 		
-		SkinCookieWindow.label.fontSize = (int)((20.0f * Scaler) * 0.9f);
+		SkinCookieWindow.label.fontSize = (int)((FontSizeBasePopUpWindow_MoldPapa * Scaler) * 0.9f);
 
 		string CookieDialogText = "This app use device identifiers to personalise content and ads.";
 
@@ -405,13 +400,13 @@ public class MainScript : MonoBehaviour
 		
 		bool isTimezoneForSure = false;
 		
-		AndroidJavaClass androidJavaClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-		AndroidJavaObject androidJavaObject = androidJavaClass.GetStatic<AndroidJavaObject>("currentActivity");
+		AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+		AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
 
-		AndroidJavaClass jc2 = new AndroidJavaClass("android.content.Context"); 
-		string TELEPHONY_SERVICE = jc2.GetStatic<string>("TELEPHONY_SERVICE");
+		AndroidJavaClass context = new AndroidJavaClass("android.content.Context"); 
+		string TELEPHONY_SERVICE = context.GetStatic<string>("TELEPHONY_SERVICE");
 
-		AndroidJavaObject telephonyManager = androidJavaObject.Call<AndroidJavaObject>("getSystemService", TELEPHONY_SERVICE);
+		AndroidJavaObject telephonyManager = currentActivity.Call<AndroidJavaObject>("getSystemService", TELEPHONY_SERVICE);
 		try
 		{
 			string simCountry = telephonyManager.Call<string>("getSimCountryIso");
@@ -428,7 +423,7 @@ public class MainScript : MonoBehaviour
 				}
 			}
 		}
-		catch (Exception ex1)
+		catch (Exception)
 		{
 			isTimezoneForSure = true;
 		}
@@ -453,7 +448,7 @@ public class MainScript : MonoBehaviour
 				}
 			}
 		}
-		catch ( Exception ex2 )
+		catch (Exception)
 		{
 			isTimezoneForSure = true;
 		}			
@@ -470,7 +465,7 @@ public class MainScript : MonoBehaviour
 			else if (tmpTimeZone.Contains("euro"))
 				return true;
 		}
-		catch(Exception ex3)
+		catch(Exception)
 		{
 			isTimezoneForSure = true;
 		}
@@ -482,7 +477,7 @@ public class MainScript : MonoBehaviour
 			else if (tmpTimeZone.Contains("europe"))
 				return true;
 		}
-		catch(Exception ex4)
+		catch(Exception)
 		{
 			isTimezoneForSure = true;
 		}
