@@ -32,14 +32,10 @@ public class OptionsScript : MonoBehaviour
 	
 	public void Awake()
 	{
-		bool BoolTrue = true;
-		
 		if(PlayerPrefs.GetInt("MusicOn", 1) != 0 && JukeboxScript.instance != null)
-			if(JukeboxScript.instance.AudioSourceMenuBackgroundMusic.isPlaying == BoolTrue)
+			if(JukeboxScript.instance.AudioSourceMenuBackgroundMusic.isPlaying)
 			{
-				float MaxMusicVolumeValue = JukeboxScript.instance.MaxBackgroundMusicVolume;
-				
-				if(JukeboxScript.instance.AudioSourceMenuBackgroundMusic.volume < MaxMusicVolumeValue)
+				if(JukeboxScript.instance.AudioSourceMenuBackgroundMusic.volume < JukeboxScript.instance.MaxBackgroundMusicVolume)
 					StartCoroutine(JukeboxScript.instance.FadeMenuBackgroundMusicIn());
 			}
 		
@@ -64,12 +60,12 @@ public class OptionsScript : MonoBehaviour
 		}
 		
 		// Steering buttons.
-		if(PlayerPrefs.GetInt("Steering", (int)SteeringModeType.Wheel) == 0)
+		if(PlayerPrefs.GetInt("Steering", SteeringModeType.Wheel) == SteeringModeType.Tilt)
 		{
 			StyleButtonTilt.normal.background = (Texture2D) TextureTiltOn;
 			StyleButtonWheel.normal.background = (Texture2D) TextureWheelOff;
 		}
-		else if(PlayerPrefs.GetInt("Steering", (int)SteeringModeType.Wheel) == 1)
+		else if(PlayerPrefs.GetInt("Steering", SteeringModeType.Wheel) == SteeringModeType.Wheel)
 		{
 			StyleButtonTilt.normal.background = (Texture2D) TextureTiltOff;
 			StyleButtonWheel.normal.background = (Texture2D) TextureWheelOn;
@@ -82,27 +78,27 @@ public class OptionsScript : MonoBehaviour
 		sw = Screen.width;
 		sh = Screen.height;
 		
-		// Draw backgroud
+		// Draw background
 		GUI.DrawTexture(new Rect(0,0,sw,sh), TextureBackgroundImage);
 		
 		// Draw options image.
 		GUI.DrawTexture(new Rect(sw * 0.325f, sh * 0, sw * 0.36f, sh * 0.17f), TextureOptionsImage);
 		
-		float f1 = 0.23f;
-		float f2 = 0.20f;
-		float f3 = 0.10f;
+		float labelX = 0.23f;
+		float labelWidth = 0.20f;
+		float labelHeight = 0.10f;
 		
 		//Music
-		GUI.DrawTexture(new Rect(sw * f1, sh * 0.27f, sw * f2, sh * f3), TextureMusic);
+		GUI.DrawTexture(new Rect(sw * labelX, sh * 0.27f, sw * labelWidth, sh * labelHeight), TextureMusic);
 		
 		//Sound
-		GUI.DrawTexture(new Rect(sw * f1, sh * 0.40f, sw * f2, sh * f3), TextureSound);
+		GUI.DrawTexture(new Rect(sw * labelX, sh * 0.40f, sw * labelWidth, sh * labelHeight), TextureSound);
 		
 		//Steering
-		GUI.DrawTexture(new Rect(sw * f1, sh * 0.53f, sw * f2, sh * f3), TextureSteering);
+		GUI.DrawTexture(new Rect(sw * labelX, sh * 0.53f, sw * labelWidth, sh * labelHeight), TextureSteering);
 						
 		//Music Button
-		if(GUI.Button(new Rect(sw * (f1 + 0.19f), sh * 0.25f, sw * 0.07f, sh * 0.135f), string.Empty, StyleButtonMusic))
+		if(GUI.Button(new Rect(sw * (labelX + 0.19f), sh * 0.25f, sw * 0.07f, sh * 0.135f), string.Empty, StyleButtonMusic))
 		{
 			if(PlayerPrefs.GetInt("SFX", 1) != 0)
 				if(!ClickSoundAudioSource.isPlaying)
@@ -127,7 +123,7 @@ public class OptionsScript : MonoBehaviour
 		}
 		
 		//Sound Button
-		if(GUI.Button(new Rect(sw * (f1 + 0.19f), sh * 0.38f, sw * 0.07f, sh * 0.135f), string.Empty, StyleButtonSound))
+		if(GUI.Button(new Rect(sw * (labelX + 0.19f), sh * 0.38f, sw * 0.07f, sh * 0.135f), string.Empty, StyleButtonSound))
 		{
 			if(PlayerPrefs.GetInt("SFX", 1) != 0)
 				if(!ClickSoundAudioSource.isPlaying)
@@ -146,7 +142,7 @@ public class OptionsScript : MonoBehaviour
 		}
 		
 		//Steering Buttons
-		if(GUI.Button(new Rect(sw * (f1 + 0.19f), sh * 0.51f, sw * 0.07f, sh * 0.135f), string.Empty, StyleButtonTilt))
+		if(GUI.Button(new Rect(sw * (labelX + 0.19f), sh * 0.51f, sw * 0.07f, sh * 0.135f), string.Empty, StyleButtonTilt))
 		{
 			if(PlayerPrefs.GetInt("SFX", 1) != 0)
 				if(!ClickSoundAudioSource.isPlaying)
@@ -157,7 +153,7 @@ public class OptionsScript : MonoBehaviour
 			StyleButtonWheel.normal.background = (Texture2D) TextureWheelOff;
 		}
 		
-		if(GUI.Button(new Rect(sw * (f1 + 0.27f), sh * 0.51f, sw * 0.07f, sh * 0.135f), string.Empty, StyleButtonWheel))
+		if(GUI.Button(new Rect(sw * (labelX + 0.27f), sh * 0.51f, sw * 0.07f, sh * 0.135f), string.Empty, StyleButtonWheel))
 		{
 			if(PlayerPrefs.GetInt("SFX", 1) != 0)
 				if(!ClickSoundAudioSource.isPlaying)

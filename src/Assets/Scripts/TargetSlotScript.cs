@@ -18,7 +18,7 @@ public class TargetSlotScript  : MonoBehaviour {
 
 	public virtual void  Awake (){
 		LapTimeManager = (LapTimeManagerScript)GameObject.Find("LapTimeManager").GetComponent(typeof(LapTimeManagerScript));
-		CarGameObject = GameObject.Find("Car0") as GameObject;
+		CarGameObject = GameObject.Find("Car0");
 	}
 	
 	public virtual void  OnTriggerEnter ( Collider  other  ){
