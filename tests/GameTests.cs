@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -244,9 +245,11 @@ public class GameTests
 	[Fact]
 	public void BrakesWhenThePedalOpposesTheMotionAndLightlyWithNoPedal()
 	{
-		Run("load level", "set WheelRL rpm 300", "axis Vertical -1", "frames 1");
+		Run("load level", "frames 1", "set Car0 WheelColliderFRSidewaysFrictionStiffness 0.5", "set WheelRL rpm 300", "axis Vertical -1", "frames 1");
 		CarScript car = Find<CarScript>("Car0");
 		Assert.Equal(400, car.WheelColliderFL.brakeTorque);
+		Assert.Equal(0.52f, car.WheelColliderFL.sidewaysFriction.stiffness, 3);
+		Assert.Equal(0.65f, car.WheelColliderFR.sidewaysFriction.stiffness, 3);
 		Assert.Equal(-150, car.WheelColliderFL.motorTorque);
 		Run("set WheelRL rpm -300", "frames 1");
 		Assert.Equal(0, car.WheelColliderFL.brakeTorque);
@@ -356,11 +359,21 @@ public class GameTests
 		int[] ints = { 1, 2, 3, 4, 5 };
 		manager.RandomizeBuiltinIntArray(ints);
 		Assert.Equal(new[] { 1, 2, 3, 4, 5 }, ints.OrderBy(x => x));
-		Assert.NotEqual(new[] { 1, 2, 3, 4, 5 }, ints);
-		float[] floats = { 1, 2, 3 };
-		manager.RandomizeBuiltinFloatArray(floats);
-		Assert.Equal(new float[] { 1, 2, 3 }, floats.OrderBy(x => x));
-		Assert.NotEqual(new float[] { 1, 2, 3 }, floats);
+		// Every order of three comes out, the first one included.
+		var intOrders = new HashSet<string>();
+		var floatOrders = new HashSet<string>();
+		for (int i = 0; i < 300; i++)
+		{
+			int[] three = { 1, 2, 3 };
+			manager.RandomizeBuiltinIntArray(three);
+			intOrders.Add(string.Join(",", three));
+			float[] floats = { 1, 2, 3 };
+			manager.RandomizeBuiltinFloatArray(floats);
+			Assert.Equal(new float[] { 1, 2, 3 }, floats.OrderBy(x => x));
+			floatOrders.Add(string.Join(",", floats));
+		}
+		Assert.Equal(6, intOrders.Count);
+		Assert.Equal(6, floatOrders.Count);
 
 		CarScript car = Find<CarScript>("Car0");
 		Run("velocity 0 0 10", "set Car0 CurrentSpeed 50");

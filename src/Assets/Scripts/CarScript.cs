@@ -173,7 +173,7 @@ public class CarScript : MonoBehaviour
 					temp_WheelFrictionCurve.stiffness = WheelColliderFLSidewaysFrictionStiffness * 1.3f;
 					WheelColliderFL.sidewaysFriction = temp_WheelFrictionCurve;
 					temp_WheelFrictionCurve = WheelColliderFR.sidewaysFriction;
-					temp_WheelFrictionCurve.stiffness = WheelColliderFLSidewaysFrictionStiffness * 1.3f;
+					temp_WheelFrictionCurve.stiffness = WheelColliderFRSidewaysFrictionStiffness * 1.3f;
 					WheelColliderFR.sidewaysFriction = temp_WheelFrictionCurve;
 				}
 				else if (!IsBraking)

@@ -335,7 +335,7 @@ public class LapTimeManagerScript : MonoBehaviour
     {
         for (var x = arr.Length - 1; x > 0; x--)
         {
-            var y = UnityEngine.Random.Range(0, x);
+            var y = UnityEngine.Random.Range(0, x + 1);
 
             var z = arr[x];
             arr[x] = arr[y];
@@ -347,7 +347,7 @@ public class LapTimeManagerScript : MonoBehaviour
     {
         for (var x = arr.Length - 1; x > 0; x--)
         {
-            var y = UnityEngine.Random.Range(0, x);
+            var y = UnityEngine.Random.Range(0, x + 1);
 
             var z = arr[x];
             arr[x] = arr[y];
